@@ -1,0 +1,18 @@
+namespace OctopusMuxer
+{
+    public partial class device_control
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.WebControls.Image ImageLogo;
+        protected global::System.Web.UI.WebControls.Label LabelProductName;
+        protected global::System.Web.UI.WebControls.HyperLink HyperLink3;
+        protected global::System.Web.UI.WebControls.HyperLink HyperLink1;
+        protected global::System.Web.UI.WebControls.HyperLink HyperLink2;
+        protected global::System.Web.UI.WebControls.HyperLink HyperLink4;
+        protected global::System.Web.UI.WebControls.HyperLink HyperLink5;
+        protected global::System.Web.UI.WebControls.Button ButtonRestart;
+        protected global::System.Web.UI.WebControls.Button ButtonShutdown;
+        protected global::System.Web.UI.WebControls.Button ButtonFmwRestart;
+        protected global::System.Web.UI.WebControls.Label LabelStatus;
+    }
+}
