@@ -6,7 +6,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Xml;
 using System.IO;
-using TeltemexMuxerMib;
+using static Teltemex.TeltemexMuxerMib;
 using SnmpSharpNet;
 using Microsoft.Win32;
 

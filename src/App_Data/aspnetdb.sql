@@ -1,0 +1,25 @@
+-- The membership store's schema (Users table of Mono's SqliteMembershipProvider); the start
+-- script creates App_Data/aspnetdb.sqlite from it when it is missing.
+CREATE TABLE Users (
+  pId CHAR(36) NOT NULL PRIMARY KEY,
+  Username VARCHAR(255) NOT NULL,
+  ApplicationName VARCHAR(255) NOT NULL,
+  Email VARCHAR(128),
+  Comment VARCHAR(128),
+  Password VARCHAR(255) NOT NULL,
+  PasswordQuestion VARCHAR(255),
+  PasswordAnswer VARCHAR(255),
+  IsApproved BIT,
+  LastActivityDate DATETIME,
+  LastLoginDate DATETIME,
+  LastPasswordChangedDate DATETIME,
+  CreationDate DATETIME,
+  IsOnLine BIT,
+  IsLockedOut BIT,
+  LastLockedOutDate DATETIME,
+  FailedPasswordAttemptCount INTEGER,
+  FailedPasswordAttemptWindowStart DATETIME,
+  FailedPasswordAnswerAttemptCount INTEGER,
+  FailedPasswordAnswerAttemptWindowStart DATETIME,
+  UNIQUE (Username, ApplicationName)
+);
