@@ -366,7 +366,7 @@ namespace Teltemex
                 return;
             XmlElement Root = Doc.DocumentElement;
 
-            XmlNode NewNode = Root.ChildNodes.Item(InputInterfacesList.SelectedIndex).Clone();
+            XmlNode NewNode = Root.ChildNodes.Item(InputInterfacesList.SelectedIndex).ChildNodes[0].Clone();
 
             //-- modify port
             int port = int.Parse(NewNode.Attributes[m_PortAttr].Value);
@@ -375,7 +375,13 @@ namespace Teltemex
 
             XmlDocument NewDoc = new XmlDocument();
             XmlNode RootNode = NewDoc.CreateElement("input");
-            RootNode.AppendChild(NewNode);
+            NewDoc.AppendChild(RootNode);
+            RootNode.AppendChild(NewDoc.ImportNode(NewNode, true));
+            StringWriter sw = new StringWriter();
+            NewDoc.Save(sw);
+            Vb[] SetVariables = new Vb[] { new Vb(new Oid(mibNodeInputAdd.OID), new OctetString(sw.ToString())) };
+            Dictionary<Oid, AsnType> Result = m_SnmpClient.Set(SnmpVersion.Ver1, SetVariables);
+            if (Result != null) SetStatus("Status: Operation Successful");
             UpdateInterfaces();
         }
 
@@ -1060,10 +1066,10 @@ namespace Teltemex
                     {
                         SetStatus("Status: Running");
 
-                        Result = m_SnmpClient.Get(SnmpVersion.Ver1, new string[]{TeltemexMuxerMib.mibNodeActualOutBitrate.OID});
-                        if (Result != null)
+                        Dictionary<Oid, AsnType> BitrateResult = m_SnmpClient.Get(SnmpVersion.Ver1, new string[]{TeltemexMuxerMib.mibNodeActualOutBitrate.OID});
+                        if (BitrateResult != null)
                         {
-                            AnsType = Result[new Oid(TeltemexMuxerMib.mibNodeActualOutBitrate.OID)];
+                            AnsType = BitrateResult[new Oid(TeltemexMuxerMib.mibNodeActualOutBitrate.OID)];
                             if (AnsType != null)
                             {
                                 LabelActualOutBitrate.Text = ((Integer32)AnsType).ToString() + " bps";
