@@ -43,7 +43,7 @@ namespace SnmpSharpNet
             var pdu = new Pdu { Version = version, Community = community, Type = type, RequestId = System.Threading.Interlocked.Increment(ref nextRequestId) };
             pdu.Vbs.AddRange(vbs);
             byte[] request = Ber.Encode(pdu);
-            using (var udp = new UdpClient(new IPEndPoint(agent.AddressFamily == AddressFamily.InterNetworkV6 ? IPAddress.IPv6Any : IPAddress.Any, 0)))
+            using (var udp = new UdpClient(agent.AddressFamily))
             {
                 udp.Client.ReceiveTimeout = timeout;
                 for (int attempt = 0; attempt <= retries; attempt++)

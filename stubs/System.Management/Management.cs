@@ -48,7 +48,7 @@ namespace System.Management
             }
             else if (method == "SetGateways") record["DefaultIPGateway"] = inParams["DefaultIPGateway"];
             else if (method == "SetDNSServerSearchOrder") record["DNSServerSearchOrder"] = inParams["DNSServerSearchOrder"];
-            else throw new ManagementException("Method not found: " + method);
+            else throw new ArgumentException("Method not found: " + method);
             lock (changed)
             {
                 if (!changed.ContainsKey(Adapter)) changed[Adapter] = new Dictionary<string, object>();
@@ -91,7 +91,7 @@ namespace System.Management
                             foreach (var p in changed[ni.Name]) o[p.Key] = p.Value;
                     }
                 }
-                else throw new ManagementException("Invalid class: " + className);
+                else throw new ArgumentException("Invalid class: " + className);
                 list.Add(o);
             }
             return list;
@@ -132,17 +132,12 @@ namespace System.Management
         public ManagementObjectCollection Get()
         {
             Match m = Regex.Match(query.Text, @"FROM\s+(\w+)(?:\s+WHERE\s+(\w+)\s*(?:(is\s+not\s+null)|=\s*(\w+)))?\s*$", RegexOptions.IgnoreCase);
-            if (!m.Success) throw new ManagementException("Invalid query");
+            if (!m.Success) throw new ArgumentException("Invalid query");
             var found = ManagementObject.Instances(m.Groups[1].Value).Where(o =>
                 !m.Groups[2].Success ||
                 (m.Groups[3].Success ? o[m.Groups[2].Value] != null
                     : string.Equals(Convert.ToString(o[m.Groups[2].Value]), m.Groups[4].Value, StringComparison.OrdinalIgnoreCase)));
             return new ManagementObjectCollection(found.ToList());
         }
-    }
-
-    public class ManagementException : Exception
-    {
-        public ManagementException(string message) : base(message) { }
     }
 }
