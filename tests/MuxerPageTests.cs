@@ -52,6 +52,10 @@ public class MuxerPageTests
     [Fact]
     public void StartStopAndTheStatusTimer()
     {
+        Page refused = site.Get(Path).Post("TS_IdText=abc", "StartButton=Start");
+        Assert.Equal("Status: Error: Failed to execute Set command!", refused.Text("LabelStatus"));
+        Assert.DoesNotContain("disabled", refused.Input("StartButton"));
+        Assert.Equal("Status: Stopped", refused.Post("__EVENTTARGET=TimerStatus").Text("LabelStatus"));
         Page page = site.Get(Path).Post("StartButton=Start");
         Assert.Contains("disabled", page.Input("StartButton"));
         Assert.DoesNotContain("disabled", page.Input("StopButton"));
@@ -184,7 +188,10 @@ public class MuxerPageTests
         Page dvb = asi.Post("OutInterfaceText=ASI slot #3", "ButtonOutputAdd=Add");
         string[] list = dvb.Options("OutputsList");
         Assert.EndsWith("DVB-ASI - Slot 3", list[list.Length - 1]);
-        dvb.Post("ButtonOutputDelete=Delete");
+        string[] cloned = dvb.Post("ButtonOutputClone=Clone").Options("OutputsList");
+        Assert.Equal(list.Length + 1, cloned.Length);
+        Assert.EndsWith("DVB-ASI - Slot 3", cloned[list.Length]);
+        dvb.Post("ButtonOutputDelete=Delete").Choose("OutputsList", (list.Length - 1).ToString()).Post("ButtonOutputDelete=Delete");
     }
 
     [Fact]

@@ -74,7 +74,9 @@ public class DeviceControlTests
             .Select(m => m.Groups[1].Value).ToArray();
         Assert.True(boxes.Length >= 4, "no IP-enabled adapter listed");
         string apply = System.Text.RegularExpressions.Regex.Match(page.Html, "name=\"(ctl\\d+)\" value=\"Apply IP Change\"").Groups[1].Value;
-        page.Post(boxes[0] + "=127.0.0.77", boxes[3] + "=127.0.0.53", apply + "=Apply IP Change");
+        Page refused = page.Post(boxes[2] + "=192.0.2.300", apply + "=Apply IP Change");
+        Assert.Contains("Unable to Set IP", refused.Html);
+        page.Post(boxes[0] + "=127.0.0.77", boxes[1] + "=255.0.0.0", boxes[2] + "=127.0.0.1", boxes[3] + "=127.0.0.53", apply + "=Apply IP Change");
         Page after = site.Get("/OctopusMuxer/ip_config.aspx");
         Assert.Contains("value=\"127.0.0.77\"", after.Input(boxes[0]));
         Assert.Contains("value=\"127.0.0.53\"", after.Input(boxes[3]));

@@ -645,14 +645,16 @@ namespace OctopusMuxer
                             else
                             {
                                 LabelError.Text = "Error occured - cannot communicate data to the multiplexer";
+                                return;
                             }
                             break;
                         } 
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception exc)
             {
+                LabelError.Text = "Error occured: " + exc.Message;
                 return;
             }
 
@@ -737,15 +739,16 @@ namespace OctopusMuxer
                     LabelError.Text = "Operation Successful";
                     GetManualPidControl(pmt_pid).Text = "";
                     GetManualStreamTypeControl(pmt_pid).Text = "";
+                    Response.Redirect(Request.Url.AbsoluteUri);
                 }
                 else
                 {
                     LabelError.Text = "Error occured - cannot communicate data to the multiplexer";
                 }
-                Response.Redirect(Request.Url.AbsoluteUri);
             }
-            catch (Exception)
+            catch (Exception exc)
             {
+                LabelError.Text = "Error occured: " + exc.Message;
             }
         }
 

@@ -47,7 +47,7 @@ namespace OctopusMuxer
                 //kill running instances of muxer
                 Process[] processes = Process.GetProcessesByName("TeltemexMediaMuxService");
                 foreach (Process process in processes)
-                    process.Kill();
+                    using (process) process.Kill();
 
                 if (lblStatus != null) {
                     lblStatus.ForeColor = System.Drawing.Color.Green;
@@ -56,11 +56,11 @@ namespace OctopusMuxer
                 ServiceController sc = new ServiceController();
                 try {
                     sc.ServiceName = "TeltemexMediaMuxService";
-                    // Stop returns without waiting for the Stopped state. Only the 200 ms pause
-                    // separates it from Start, and if Start throws, the catch below retries it.
+                    // Stop returns without waiting for the Stopped state, so Start waits for it (30 s
+                    // at most). If Start throws, the catch below retries it.
                     if (sc.Status.Equals(ServiceControllerStatus.Running)) {
                         sc.Stop();
-                        System.Threading.Thread.Sleep(200);
+                        sc.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
                         sc.Start();
                         if (lblStatus != null) {
                             lblStatus.Text = "Re-enabled successfully";
@@ -92,6 +92,9 @@ namespace OctopusMuxer
                         }
                         return 1;
                     }
+                }
+                finally {
+                    sc.Close();
                 }
             }
             catch (System.Exception ex) {
@@ -147,6 +150,7 @@ namespace OctopusMuxer
                     }
                         break;
                 }
+                sc.Close();
             }
             catch (System.Exception) {
             }

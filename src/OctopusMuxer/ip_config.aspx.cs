@@ -129,8 +129,9 @@ namespace OctopusMuxer
             }
             catch ( Exception )
             {
-                // Any exception drops the remaining ports without a message. The device is
-                // detached here in case it was attached.
+                // Any exception drops the remaining ports. The device is detached here in case it
+                // was attached.
+                labelComment.Text = "Config change has failed!";
                 dev.Detach();                
             }
         }
@@ -148,6 +149,8 @@ namespace OctopusMuxer
 
             // Row 0 of ID_TableIP is the header, so the first adapter that qualifies reads row 1.
             int row = 1;
+            // Page_Load lists each MAC address once, so a configuration that repeats one has no row.
+            System.Collections.Generic.List<string> appliedMACAddresses = new System.Collections.Generic.List<string>();
             foreach (ManagementObject mgmtObj in mgmtCol)
             {
                 if ((bool)mgmtObj["IPEnabled"])
@@ -159,6 +162,11 @@ namespace OctopusMuxer
                         // each field is applied.
                         if (!addresses[0].Equals("0.0.0.0"))
                         {
+                            if (appliedMACAddresses.Contains((string)mgmtObj["MACAddress"]))
+                            {
+                                continue;
+                            }
+                            appliedMACAddresses.Add((string)mgmtObj["MACAddress"]);
                              try
                             {
                                 /* Prepare parameters that will be applied */
@@ -197,11 +205,22 @@ namespace OctopusMuxer
                                 mbGateway["DefaultIPGateway"] = new string[] { txtBoxGW.Text };
                                 mbDNSparams["DNSServerSearchOrder"] = new string[] { txtBoxDNS.Text };
 
-                                // Static address first, then gateway, then DNS. Their return
-                                // values are not read, so only an exception counts as a failure.
-                                mgmtObj.InvokeMethod("EnableStatic", mbIPparams, null);
-                                mgmtObj.InvokeMethod("SetGateways", mbGateway, null);
-                                mgmtObj.InvokeMethod("SetDNSServerSearchOrder", mbDNSparams, null);
+                                // Static address first, then gateway, then DNS. A return value
+                                // above 1 (0 is done, 1 is done after a reboot) stops the calls and
+                                // counts as a failure, like an exception.
+                                ManagementBaseObject mbResult = mgmtObj.InvokeMethod("EnableStatic", mbIPparams, null);
+                                if ((uint)mbResult["ReturnValue"] <= 1)
+                                {
+                                    mbResult = mgmtObj.InvokeMethod("SetGateways", mbGateway, null);
+                                }
+                                if ((uint)mbResult["ReturnValue"] <= 1)
+                                {
+                                    mbResult = mgmtObj.InvokeMethod("SetDNSServerSearchOrder", mbDNSparams, null);
+                                }
+                                if ((uint)mbResult["ReturnValue"] > 1)
+                                {
+                                    throw new Exception("the adapter's configuration was refused (return value " + mbResult["ReturnValue"] + ")");
+                                }
 
                                 // Set flag to true so we will restart the system to apply changes
                                 bChanged = true;
@@ -211,6 +230,9 @@ namespace OctopusMuxer
                                 // Failure ends the handler here, so no firmware restart happens
                                 // even if earlier adapters were already applied.
                                 Console.WriteLine( "Unable to Set IP : " + ex.Message) ;
+                                Label labelComment = new Label();
+                                labelComment.Text = "Unable to Set IP : " + ex.Message;
+                                this.Page.Form.Controls.Add(labelComment);
                                 return;
                             }
                              
@@ -473,8 +495,11 @@ namespace OctopusMuxer
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Label labelRowError = new Label();
+                    labelRowError.Text = ex.Message;
+                    this.Page.Form.Controls.Add(labelRowError);
                 }
             }
 

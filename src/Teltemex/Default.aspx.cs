@@ -65,7 +65,7 @@ namespace Teltemex
             {
                 SetStatus("Attempting to Start...");
 
-                if (ApplyMuxConfig() == 1)
+                if (ApplyMuxConfig() != 0)
                     return;
 
                 Vb[] SetVariables = new Vb[] { new Vb(new Oid(mibNodeStartStop.OID), new Integer32(1)) };
@@ -238,6 +238,7 @@ namespace Teltemex
             }
             catch (Exception ex)
             {
+                SetStatus(ex.Message);
             }
         }
 
@@ -249,9 +250,13 @@ namespace Teltemex
                 return;
 
             XmlNode NewNode = Doc.DocumentElement.ChildNodes.Item(OutputsList.SelectedIndex).Clone();
-            int port = int.Parse(NewNode.Attributes[m_PortAttr].Value);
-            port += 100;
-            NewNode.Attributes[m_PortAttr].Value = port.ToString();
+            int port;
+            // A DVB-ASI output has no port: its clone keeps the empty one.
+            if (int.TryParse(NewNode.Attributes[m_PortAttr].Value, out port))
+            {
+                port += 100;
+                NewNode.Attributes[m_PortAttr].Value = port.ToString();
+            }
             Doc.DocumentElement.AppendChild(NewNode);
 
             SetOutputInterfacesSnmp(Doc);
@@ -655,11 +660,11 @@ namespace Teltemex
         protected void UpdateInterfacesList(string direction, string Type, DropDownList list)
         {
             list.Items.Clear();
-            if (m_InterfaceList.m_IntList != null)
+            if (m_InterfaceList != null && m_InterfaceList.m_IntList != null)
             {
                 for (int i = 0; i < m_InterfaceList.m_IntList.Length; i++)
                 {
-                    if (m_InterfaceList.m_IntList[i].Equals(null)) break;
+                    if (m_InterfaceList.m_IntList[i] == null) break;
                     if (m_InterfaceList.m_IntList[i].m_Direction.Contains(direction) && m_InterfaceList.m_IntList[i].m_Type.Equals(Type))
                     {
                         ListItem item = new ListItem(m_InterfaceList.m_IntList[i].m_Interface);
@@ -841,12 +846,12 @@ namespace Teltemex
                     {
                         string pathBase = System.Web.HttpContext.Current.Server.MapPath("~/");
                         string pathFilename = pathBase + m_SiXmlConfigDirName + FileUploadControl.FileName;
-                        FileUploadControl.SaveAs(pathFilename);
-                        LabelStatus.Text = "Success: Upload is performed";
-
                         XmlDocument Doc = new XmlDocument();
                         Doc.XmlResolver = null;
-                        Doc.Load(pathFilename);
+                        Doc.Load(FileUploadControl.FileContent);
+
+                        FileUploadControl.SaveAs(pathFilename);
+                        LabelStatus.Text = "Success: Upload is performed";
                         if (Doc.DocumentElement != null)
                         {
                             ListItem li = new ListItem(FileUploadControl.FileName, FileUploadControl.FileName);
@@ -1492,7 +1497,7 @@ namespace Teltemex
                 if (m_InterfaceList != null && m_InterfaceList.m_IntList != null )
                     for (int i = 0; i < m_InterfaceList.m_IntList.Length; i++)
                     {
-                        if (m_InterfaceList.m_IntList[i].Equals(null)) break;
+                        if (m_InterfaceList.m_IntList[i] == null) break;
                         ListItem item = new ListItem(m_InterfaceList.m_IntList[i].m_Type, m_InterfaceList.m_IntList[i].m_Type);
                         if (m_InterfaceList.m_IntList[i].m_Direction.Equals("out"))
                         {
@@ -1513,7 +1518,7 @@ namespace Teltemex
 
                 this.UpdateInterfaces();
                 this.UpdateOutputList();
-            }catch (Exception ex){}
+            }catch (Exception ex){ SetStatus(ex.Message); }
 
             if (UpdatePanelInputInterfaces.UpdateMode == UpdatePanelUpdateMode.Conditional)
                 UpdatePanelInputInterfaces.Update();

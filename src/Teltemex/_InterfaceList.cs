@@ -95,16 +95,18 @@ namespace Teltemex
                 // stop parsing the same way.
                 m_IntList = new _InterfaceInfoStruct[root.ChildNodes.Count];
                 for (int i = 0; i < root.ChildNodes.Count; i++) {
-                    m_IntList[i] = new _InterfaceInfoStruct();
-                    m_IntList[i].m_Type = root.ChildNodes.Item(i).Attributes[m_TypeAttr].Value;
-                    m_IntList[i].m_Direction = root.ChildNodes.Item(i).Attributes[m_DirAttr].Value;
+                    // Filled apart and stored only when complete, so a failing child leaves its slot null.
+                    _InterfaceInfoStruct entry = new _InterfaceInfoStruct();
+                    entry.m_Type = root.ChildNodes.Item(i).Attributes[m_TypeAttr].Value;
+                    entry.m_Direction = root.ChildNodes.Item(i).Attributes[m_DirAttr].Value;
                     
-                    if (m_IntList[i].m_Type.Equals("DVB-ASI")) {
-                        m_IntList[i].m_Interface = "ASI slot #"+ root.ChildNodes.Item(i).Attributes[m_AsiSlotAttr].Value;
-                        m_IntList[i].m_ASI_port = root.ChildNodes.Item(i).Attributes[m_AsiSlotAttr].Value;
+                    if (entry.m_Type.Equals("DVB-ASI")) {
+                        entry.m_Interface = "ASI slot #"+ root.ChildNodes.Item(i).Attributes[m_AsiSlotAttr].Value;
+                        entry.m_ASI_port = root.ChildNodes.Item(i).Attributes[m_AsiSlotAttr].Value;
                     } else {
-                        m_IntList[i].m_Interface = root.ChildNodes.Item(i).Attributes[m_InterfaceAttr].Value;
+                        entry.m_Interface = root.ChildNodes.Item(i).Attributes[m_InterfaceAttr].Value;
                     }
+                    m_IntList[i] = entry;
                 }
             }
             catch { }

@@ -1,7 +1,8 @@
 // Stand-in for the framework's System.Management (WMI), which Mono leaves unimplemented on Linux.
 // Win32_NetworkAdapter and Win32_NetworkAdapterConfiguration instances come from this machine's
 // own adapters (System.Net.NetworkInformation, loopback left out). EnableStatic, SetGateways and
-// SetDNSServerSearchOrder change this stand-in's own record of the adapter, never the machine.
+// SetDNSServerSearchOrder change this stand-in's own record of the adapter, never the machine;
+// they refuse, with return value 70, any address that is not a dotted IPv4 one.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -40,6 +41,17 @@ namespace System.Management
 
         public ManagementBaseObject InvokeMethod(string method, ManagementBaseObject inParams, object options)
         {
+            var result = new ManagementBaseObject();
+            // Every address given must be a dotted IPv4 address, else nothing is changed and the
+            // call returns 70 (invalid address).
+            foreach (object value in inParams.Properties.Values)
+            {
+                if (value is string[] && !((string[])value).All(a => a.Split('.').Length == 4 && System.Net.IPAddress.TryParse(a, out _)))
+                {
+                    result["ReturnValue"] = 70u;
+                    return result;
+                }
+            }
             var record = new Dictionary<string, object>();
             if (method == "EnableStatic")
             {
@@ -54,7 +66,6 @@ namespace System.Management
                 if (!changed.ContainsKey(Adapter)) changed[Adapter] = new Dictionary<string, object>();
                 foreach (var p in record) changed[Adapter][p.Key] = Properties[p.Key] = p.Value;
             }
-            var result = new ManagementBaseObject();
             result["ReturnValue"] = 0u;
             return result;
         }

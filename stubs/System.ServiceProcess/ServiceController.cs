@@ -33,6 +33,18 @@ namespace System.ServiceProcess
 
         public void Stop() { Change(ServiceControllerStatus.Stopped); }
 
+        public void WaitForStatus(ServiceControllerStatus desiredStatus, TimeSpan timeout)
+        {
+            for (DateTime until = DateTime.UtcNow + timeout; Status != desiredStatus; Threading.Thread.Sleep(100))
+            {
+                if (DateTime.UtcNow > until)
+                    throw new TimeoutException("Service " + ServiceName + " did not reach " + desiredStatus + ".");
+            }
+        }
+
+        /// <summary>Nothing to release: the state lives in this process.</summary>
+        public void Close() { }
+
         private void Change(ServiceControllerStatus to)
         {
             lock (states)
