@@ -48,11 +48,11 @@ namespace Teltemex
             // try to load interface list from MUX service
             XmlDocument xmldoc = new XmlDocument();
             try {
-                SnmpSharpNet.SimpleSnmp snmp = SnmpClient; SnmpSharpNet.SnmpVersion ver = SnmpSharpNet.SnmpVersion.Ver1;
-                Dictionary<SnmpSharpNet.Oid, SnmpSharpNet.AsnType> ret = snmp.Get(ver, new string[] { TeltemexMuxerMib.mibNodeXmlAdaptersList.OID });
+                Dictionary<SnmpSharpNet.Oid, SnmpSharpNet.AsnType> ret = SnmpClient.Get(SnmpSharpNet.SnmpVersion.Ver1, new string[] { TeltemexMuxerMib.mibNodeXmlAdaptersList.OID });
                 if (ret != null) {
                     // The node returns the whole adapter list as one XML string.
-                    SnmpSharpNet.AsnType value = ret[new SnmpSharpNet.Oid(TeltemexMuxerMib.mibNodeXmlAdaptersList.OID)]; xmldoc.LoadXml(value.ToString());
+                    SnmpSharpNet.AsnType value = ret[new SnmpSharpNet.Oid(TeltemexMuxerMib.mibNodeXmlAdaptersList.OID)];
+                    xmldoc.LoadXml(value.ToString());
                 }
             }
             catch (System.Exception) {

@@ -29,7 +29,7 @@ namespace Teltemex
 
                 XmlNode el = m_doc.CreateElement("Message");
                 XmlNode attr = m_doc.CreateNode(XmlNodeType.Attribute, "ID", "");
-                attr.Value = (((int)msg_id)).ToString();
+                attr.Value = ((int)msg_id).ToString();
                 el.Attributes.SetNamedItem(attr);
                 attr = m_doc.CreateNode(XmlNodeType.Attribute, "Date", "");
                 attr.Value = System.DateTime.Now.ToLocalTime().ToString();
@@ -51,9 +51,8 @@ namespace Teltemex
                 m_doc.Save(m_Path);
                 gv.DataBind();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string msg = ex.Message;
             }
         }
 
