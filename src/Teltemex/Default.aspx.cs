@@ -47,7 +47,7 @@ namespace Teltemex
             try
             {
                 SetStatus("Attempting to Stop...");
-                Vb[] SetVariables = new Vb[] { new Vb(new Oid(mibNodeStartStop.OID), new Integer32(0)) };
+                Vb[] SetVariables = new Vb[] { new Vb(new Oid(mibNodeStartStop.OID), new Integer32((int)eStartStop.eStop)) };
                 Dictionary<Oid, AsnType> Result = m_SnmpClient.Set(SnmpVersion.Ver1, SetVariables);
                 if (Result != null) SetStatus("Status: Operation Successful");
             }
@@ -68,7 +68,7 @@ namespace Teltemex
                 if (ApplyMuxConfig() != 0)
                     return;
 
-                Vb[] SetVariables = new Vb[] { new Vb(new Oid(mibNodeStartStop.OID), new Integer32(1)) };
+                Vb[] SetVariables = new Vb[] { new Vb(new Oid(mibNodeStartStop.OID), new Integer32((int)eStartStop.eStart)) };
                 Dictionary<Oid, AsnType> Result = m_SnmpClient.Set(SnmpVersion.Ver1, SetVariables);
                 if (Result != null) SetStatus("Status: Operation Successful");
             }
@@ -1000,8 +1000,8 @@ namespace Teltemex
                 AnsType = Result[new Oid(mibNodeInStatsSignalStatus.OID + idxStr)];
                 if (AnsType != null)
                 {
-                    if ((Integer32)AnsType == 1) Label_InStatsSignalStatus.Text = "Signal Status: OK";
-                    else if ((Integer32)AnsType == 2) Label_InStatsSignalStatus.Text = "Signal Status: Missing";
+                    if ((Integer32)AnsType == (int)SignalStatus.stsOK) Label_InStatsSignalStatus.Text = "Signal Status: OK";
+                    else if ((Integer32)AnsType == (int)SignalStatus.stsMissing) Label_InStatsSignalStatus.Text = "Signal Status: Missing";
                     else Label_InStatsSignalStatus.Text = "Signal Status: Unknown";
                 }
 
@@ -1071,10 +1071,10 @@ namespace Teltemex
                     {
                         SetStatus("Status: Running");
 
-                        Dictionary<Oid, AsnType> BitrateResult = m_SnmpClient.Get(SnmpVersion.Ver1, new string[]{TeltemexMuxerMib.mibNodeActualOutBitrate.OID});
+                        Dictionary<Oid, AsnType> BitrateResult = m_SnmpClient.Get(SnmpVersion.Ver1, new string[]{mibNodeActualOutBitrate.OID});
                         if (BitrateResult != null)
                         {
-                            AnsType = BitrateResult[new Oid(TeltemexMuxerMib.mibNodeActualOutBitrate.OID)];
+                            AnsType = BitrateResult[new Oid(mibNodeActualOutBitrate.OID)];
                             if (AnsType != null)
                             {
                                 LabelActualOutBitrate.Text = ((Integer32)AnsType).ToString() + " bps";
@@ -1166,7 +1166,7 @@ namespace Teltemex
                 if (int.TryParse(this.ActSnmpPort.Text, out iPort))
                 {
                     m_SnmpClient = new SimpleSnmp(this.ActSnmpIP.Text,
-                                                  int.Parse(this.ActSnmpPort.Text),
+                                                  iPort,
                                                   "public",
                                                   m_SnmpTimeout,
                                                   m_SnmpRetry);
@@ -1288,11 +1288,8 @@ namespace Teltemex
                 }
 
 
-                string curState = IdConnectionStatus.Text;
-                string curIp = ActSnmpIP.Text;
-
                 //--try to connect
-                int result =InitSnmp();
+                InitSnmp();
                 GetStatusUpdatefromDevice();
 
                 //--get device info
@@ -1396,7 +1393,7 @@ namespace Teltemex
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            System.Xml.XmlDocument XDoc = new System.Xml.XmlDocument();
+            XmlDocument XDoc = new XmlDocument();
             try
             {
                 if (!IsPostBack)
@@ -1567,7 +1564,7 @@ namespace Teltemex
                 }
                 
 
-                AsnType ResInputInfo = Result[new Oid(TeltemexMuxerMib.mibNodeGetCompleteInputInfo.OID)];
+                AsnType ResInputInfo = Result[new Oid(mibNodeGetCompleteInputInfo.OID)];
                 if (ResInputInfo == null)
                 {
                     SetStatus("Error: cannot request inputs' info");
