@@ -511,7 +511,7 @@ namespace OctopusMuxer
                
                 Console.WriteLine(xmlWriter.ToString().Length + xmlWriter.ToString());
                
-                Vb[] varBindSend = new Vb[] { new Vb(new Oid(Teltemex.TeltemexMuxerMib.mibNodeSingleInputConfig.OID + OrderSnmp(m_id)), new OctetString(xmlWriter.ToString())) };
+                Vb[] varBindSend = new Vb[] { new Vb(new Oid(TeltemexMuxerMib.mibNodeSingleInputConfig.OID + OrderSnmp(m_id)), new OctetString(xmlWriter.ToString())) };
                 Dictionary<Oid, AsnType> varBind = m_SnmpClient.Set(SnmpVersion.Ver2, varBindSend);
 
                 if (varBind != null)
@@ -597,7 +597,7 @@ namespace OctopusMuxer
         {
             try
             {
-                XmlNode         team_child_node = null;
+                XmlNode         program_node = null;
                 Button          b  = (Button)sender;
                 string          id = b.ID.ToString();
                 string[]        p = id.Split('_'); // delpid_PMTPID_EXTPID
@@ -614,28 +614,28 @@ namespace OctopusMuxer
                 {
                     if (prognode.Attributes["PID"] != null && prognode.Attributes["PID"].Value.ToString().Equals(pmt_pid))
                     {
-                        team_child_node = prognode;
+                        program_node = prognode;
                         break;
                     }
                 }
-                if (team_child_node == null)
+                if (program_node == null)
                 {
                     LabelError.Text = "No PID found to be deleted: Error";
                     return;
                 }
                 
-                if (team_child_node.SelectNodes("epid") != null)
+                if (program_node.SelectNodes("epid") != null)
                 {
-                    foreach (XmlNode epid in team_child_node.SelectNodes("epid"))
+                    foreach (XmlNode epid in program_node.SelectNodes("epid"))
                     {
                         if (epid.Attributes["PID"] != null && epid.Attributes["PID"].Value.Equals(ext_pid))
                         {
-                            team_child_node.RemoveChild(epid);
+                            program_node.RemoveChild(epid);
                             CoreApply();
                             StringWriter xmlWriter = new StringWriter();
                             m_doc.Save(xmlWriter);
 
-                            Vb[] varBind = new Vb[] { new Vb(new Oid(Teltemex.TeltemexMuxerMib.mibNodeSingleInputConfig.OID + OrderSnmp(m_id)), new OctetString(xmlWriter.ToString())) };
+                            Vb[] varBind = new Vb[] { new Vb(new Oid(TeltemexMuxerMib.mibNodeSingleInputConfig.OID + OrderSnmp(m_id)), new OctetString(xmlWriter.ToString())) };
                             Dictionary<Oid, AsnType> result = m_SnmpClient.Set(SnmpVersion.Ver2, varBind);
 
                             if (result != null)
@@ -731,7 +731,7 @@ namespace OctopusMuxer
                 StringWriter xmlWriter = new StringWriter();
                 m_doc.Save(xmlWriter);
 
-                Vb[] varBind = new Vb[] { new Vb(new Oid(Teltemex.TeltemexMuxerMib.mibNodeSingleInputConfig.OID + OrderSnmp(m_id)), new OctetString(xmlWriter.ToString())) };
+                Vb[] varBind = new Vb[] { new Vb(new Oid(TeltemexMuxerMib.mibNodeSingleInputConfig.OID + OrderSnmp(m_id)), new OctetString(xmlWriter.ToString())) };
                 Dictionary<Oid, AsnType> result = m_SnmpClient.Set(SnmpVersion.Ver2, varBind);
 
                 if (result != null)
@@ -779,20 +779,19 @@ namespace OctopusMuxer
                 {
                     string cur_input = OrderSnmp(m_id).ToString();
 
-                    string mibNodeName = Teltemex.TeltemexMuxerMib.mibNodeSingleInputConfig.OID + cur_input;
+                    string mibNodeName = TeltemexMuxerMib.mibNodeSingleInputConfig.OID + cur_input;
 
                     Dictionary<Oid, AsnType> result = m_SnmpClient.Get(SnmpVersion.Ver2, 
-                        new string[] {Teltemex.TeltemexMuxerMib.mibNodeInStatsSignalStatus.OID + cur_input, 
+                        new string[] {TeltemexMuxerMib.mibNodeInStatsSignalStatus.OID + cur_input, 
                                       mibNodeName});
 
                     if (result == null)
                     {
-                       Label errLabel = new Label();
                        LabelError.Text = "Error: No communication to the multiplexer engine";
                        return;
                     }
 
-                    AsnType mibValue = result[new Oid(Teltemex.TeltemexMuxerMib.mibNodeInStatsSignalStatus.OID + cur_input)];
+                    AsnType mibValue = result[new Oid(TeltemexMuxerMib.mibNodeInStatsSignalStatus.OID + cur_input)];
                     if (mibValue != null)
                     {
                         if ((Integer32)mibValue == (int)SignalStatus.stsOK)
@@ -823,7 +822,7 @@ namespace OctopusMuxer
                             m_doc.DocumentElement.ChildNodes[0].Name == "config")
                         // the data is not loaded yet: we request the scanning info instead
                         {
-                            mibNodeName = Teltemex.TeltemexMuxerMib.mibNodeSingleInputScanInfo.OID + OrderSnmp(m_id);
+                            mibNodeName = TeltemexMuxerMib.mibNodeSingleInputScanInfo.OID + OrderSnmp(m_id);
                             result      = m_SnmpClient.Get(SnmpVersion.Ver2, new string[] {mibNodeName});
                             mibValue    = result[new Oid(mibNodeName)];
                             asn_value   = mibValue.ToString();
@@ -1026,10 +1025,10 @@ namespace OctopusMuxer
                                 ll.CssClass = "TeltemexAdvancedConfig";
                                 prog_td.Controls.Add(ll);
                                 
-                                string progname = "";
+                                string lang_code = "";
                                 if (child_node.Attributes["lang"] != null)
-                                    progname = child_node.Attributes["lang"].Value;
-                                prog_td.Controls.Add(GetLangControl(pid_str, progname));
+                                    lang_code = child_node.Attributes["lang"].Value;
+                                prog_td.Controls.Add(GetLangControl(pid_str, lang_code));
                                 prog_tr.Cells.Add(prog_td);
                                 
                             }

@@ -77,7 +77,7 @@ namespace OctopusMuxer
                     // Row 0 is the header, so function j sits in row j+1. Cell 1 holds the
                     // Direction control.
                     TableRow tblRow = tblASI.Rows[j+1];
-                    TableCell tblCell = (TableCell)tblRow.Cells[1];
+                    TableCell tblCell = tblRow.Cells[1];
 
                     // Only bidirectional functions got a drop-down. The others hold a label, so
                     // the cast below must stay inside this check.
@@ -141,8 +141,8 @@ namespace OctopusMuxer
          */
         protected void OnApplyChanges(Object sender, EventArgs e)
         {
-            ManagementClass mgmtCPig = new ManagementClass("Win32_NetworkAdapterConfiguration");
-            ManagementObjectCollection mgmtCol = mgmtCPig.GetInstances();
+            ManagementClass mgmtClass = new ManagementClass("Win32_NetworkAdapterConfiguration");
+            ManagementObjectCollection mgmtCol = mgmtClass.GetInstances();
 
             // Check if the values were changed
             bool bChanged = false;
@@ -187,11 +187,11 @@ namespace OctopusMuxer
 
                                 // Cells 1 to 4 hold IP, subnet, gateway and DNS in the order
                                 // Page_Load adds them. Cell 0 is the name.
-                                TableRow tblRow = (TableRow)tbl.Rows[row];
-                                TableCell tblCell1 = (TableCell)tblRow.Cells[1];
-                                TableCell tblCell2 = (TableCell)tblRow.Cells[2];
-                                TableCell tblCell3 = (TableCell)tblRow.Cells[3];
-                                TableCell tblCell4 = (TableCell)tblRow.Cells[4];
+                                TableRow tblRow = tbl.Rows[row];
+                                TableCell tblCell1 = tblRow.Cells[1];
+                                TableCell tblCell2 = tblRow.Cells[2];
+                                TableCell tblCell3 = tblRow.Cells[3];
+                                TableCell tblCell4 = tblRow.Cells[4];
 
                                 /* Get text boxes that identify new IP configuration */
                                 TextBox txtBoxIP = (TextBox)tblCell1.Controls[0];
@@ -315,11 +315,11 @@ namespace OctopusMuxer
             table.Rows.Add(tRow);
             this.Page.Form.Controls.Add(table);
 
-            ManagementClass mgmtCPig = new ManagementClass("Win32_NetworkAdapterConfiguration");
-            ManagementClass mgmtCPigAdapter = new ManagementClass("Win32_NetworkAdapter");
+            ManagementClass mgmtClass = new ManagementClass("Win32_NetworkAdapterConfiguration");
+            ManagementClass mgmtClassAdapter = new ManagementClass("Win32_NetworkAdapter");
 
-            ManagementObjectCollection mgmtColNetworkAdapter = mgmtCPigAdapter.GetInstances();
-            ManagementObjectCollection mgmtCol = mgmtCPig.GetInstances();
+            ManagementObjectCollection mgmtColNetworkAdapter = mgmtClassAdapter.GetInstances();
+            ManagementObjectCollection mgmtCol = mgmtClass.GetInstances();
 
             // MAC addresses of adapters already listed
             string[] processedMACAddresses = new string[32];
@@ -573,7 +573,7 @@ namespace OctopusMuxer
                         listASI.Items.Add("Input");
 
                         // Channel types beyond input leave the list at its default, Output.
-                        if ( hwFunc.m_ChanType <= 2)
+                        if ( hwFunc.m_ChanType <= dt_chan_input)
                         {
                             listASI.SelectedIndex = hwFunc.m_ChanType-1;
                         }
