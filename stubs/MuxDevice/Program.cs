@@ -1,6 +1,6 @@
 // Stand-in for the multiplexer device: an SNMP v1/v2c agent on UDP at 127.0.0.1 (community public)
 // that keeps the device's state in memory, seeded from device.xml beside it, and answers the
-// contract in shared/PLAN.md. It reuses the BER code of stubs/SnmpSharpNet.
+// nodes of src/Teltemex/TeltemexMuxerMib.cs. It reuses the BER code of stubs/SnmpSharpNet.
 using System;
 using System.Collections.Generic;
 using System.IO;
